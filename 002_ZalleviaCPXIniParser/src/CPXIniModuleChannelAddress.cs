@@ -38,9 +38,9 @@ namespace Zallevia.CPX.IniParser {
     /// Gets the address type.
     /// </summary>
     public CPXIniModuleChannelType Type {
-      // The same threshold of 63 as in Number decides the type, so raw 63 counts as Out and raw 64
-      // as In.
-      get { return ((this.number > 63) ? CPXIniModuleChannelType.In : CPXIniModuleChannelType.Out); }
+      // The same threshold of 63 as in Number decides the type, so raw 63 counts as Output and raw
+      // 64 as Input.
+      get { return ((this.number > 63) ? CPXIniModuleChannelType.Input : CPXIniModuleChannelType.Output); }
     }
   } // CPXIniModuleChannelAddress
 } // Zallevia.CPX.IniParser

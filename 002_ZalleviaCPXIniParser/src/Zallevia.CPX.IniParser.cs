@@ -194,6 +194,13 @@ namespace Zallevia.CPX.IniParser
         private bool developer;
         string version;
 
+        static CPXIniParser()
+        {
+            // Code page 1252, in which the file is read, is served only once this provider is
+            // registered.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
         public CPXIniParser(Stream iniFileStream, bool developer)
         {
             this.iniFile = new InternalIniFile(iniFileStream);
@@ -1095,7 +1102,7 @@ namespace Zallevia.CPX.IniParser
                     }
 
                     string[] array = line.Split(',');
-                    unitInfos.Add(new CPXIniUnitInfo(num, Convert.ToInt32(array[0]), Convert.ToInt32(array[1]), Convert.ToInt32(array[2]), array[3].Trim("\"".ToCharArray())));
+                    unitInfos.Add(new CPXIniUnitInfo(num, Convert.ToInt32(array[0]), Convert.ToInt32(array[1]), Convert.ToInt32(array[2]), array[3].Trim().Trim("\"".ToCharArray())));
 
                     i++;
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using ENGPv2_Handling;
 
 namespace BrasaTia.IPC
@@ -36,11 +37,13 @@ namespace BrasaTia.IPC
         public void Open()
         {
             client = new TcpClient();
-            if (!client.ConnectAsync(ip, TALBEMEX_PORT).Wait(timeout_ms))
+            Task connect = client.ConnectAsync(ip, TALBEMEX_PORT);
+            if (Task.WhenAny(connect, Task.Delay(timeout_ms)).Result != connect)
             {
                 client.Dispose();
                 throw new CITimeoutException("No connection to " + ip + " within " + timeout_ms + " ms.");
             }
+            connect.GetAwaiter().GetResult();
             client.NoDelay = true;
             stream = client.GetStream();
             stream.ReadTimeout = timeout_ms;

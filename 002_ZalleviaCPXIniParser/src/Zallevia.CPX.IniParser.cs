@@ -212,8 +212,8 @@ namespace Zallevia.CPX.IniParser
 
         public CPXIniParser(String filePath, bool developer)
         {
-            // This stream is closed by InternalIniFile once reading succeeds.
-            System.IO.FileStream iniFileStream = System.IO.File.OpenRead(filePath);
+            // This stream is closed when the constructor ends, whether or not reading succeeds.
+            using System.IO.FileStream iniFileStream = System.IO.File.OpenRead(filePath);
             this.iniFile = new InternalIniFile(iniFileStream);
             this.developer = developer;
             Version = iniFile.GetSectionByString("Catalog").ReadKey("Version", null, false).Trim(" $Revision:".ToCharArray());
@@ -281,14 +281,15 @@ namespace Zallevia.CPX.IniParser
             {
                 if (parameters == null)
                 {
-                    // The collection is assigned before it is filled. All four parameter groups
-                    // and the texts are built in one go.
-                    parameters = new CPXIniParameterCollection();
-                    parameters.Items = GetParameters(CPXIniParameterGroup.Param);
-                    parameters.ItemsS = GetParameters(CPXIniParameterGroup.ParamS);
-                    parameters.ItemsC = GetParameters(CPXIniParameterGroup.ParamC);
-                    parameters.ItemsT = GetParameters(CPXIniParameterGroup.ParamT);
-                    parameters.Texts = GetParameterTexts();
+                    // The collection is assigned only once it is filled. All four parameter
+                    // groups and the texts are built in one go.
+                    CPXIniParameterCollection collection = new CPXIniParameterCollection();
+                    collection.Items = GetParameters(CPXIniParameterGroup.Param);
+                    collection.ItemsS = GetParameters(CPXIniParameterGroup.ParamS);
+                    collection.ItemsC = GetParameters(CPXIniParameterGroup.ParamC);
+                    collection.ItemsT = GetParameters(CPXIniParameterGroup.ParamT);
+                    collection.Texts = GetParameterTexts();
+                    parameters = collection;
                 }
 
                 return parameters;

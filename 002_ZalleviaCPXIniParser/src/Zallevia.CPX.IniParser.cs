@@ -474,10 +474,7 @@ namespace Zallevia.CPX.IniParser
                     module.Type.Add(v, value = s.ReadKey("Type", v, true).Trim('\"'));
                     // Text is required in each language. Type and Description default to "".
                     module.Text.Add(v, s.ReadKey("Text", v, false).Trim('\"'));
-                    module.Description.Add(v, s.ReadKey("Description", v, true).Trim(new char[]
-			{
-				'\"'
-			}));
+                    module.Description.Add(v, s.ReadKey("Description", v, true).Trim(new char[] { '\"' }));
                 }
 
                 value = s.ReadKey("Subcode", null, true);
@@ -489,11 +486,11 @@ namespace Zallevia.CPX.IniParser
                 // The unnumbered Bitmap is always added first, even when it is "", so Bitmaps[0]
                 // may be empty. Numbered ones follow from Bitmap(1) up to the first gap.
                 module.Bitmaps.Add(s.ReadKey("Bitmap", null, true).Trim(new char[] { '"' }));
-                int num = 1;
+                int index = 1;
 
                 while (true)
                 {
-                    value = s.ReadKey("Bitmap(" + num + ")", null, true).Trim(new char[] { '"' });
+                    value = s.ReadKey("Bitmap(" + index + ")", null, true).Trim(new char[] { '"' });
 
                     if (value == "")
                     {
@@ -501,26 +498,26 @@ namespace Zallevia.CPX.IniParser
                     }
 
                     module.Bitmaps.Add(value);
-                    num++;
+                    index++;
                 }
 
                 value = s.ReadKey("Class", null, true);
                 module.ClassID = Convert.ToInt32(value == "" ? "-1" : value);
                 module.Channels = new List<CPXIniModuleChannel>();
-                num = 1;
+                index = 1;
 
                 while (true)
                 {
                     // The gb line is read first and also serves as the de text when no de line
                     // exists.
-                    string v = s.ReadKey("Channels(" + num + ")", "gb", true);
+                    string v = s.ReadKey("Channels(" + index + ")", "gb", true);
 
                     // If Channels(1) is missing, a placeholder channel "-" with four zeros is
                     // added, so every module has at least one channel. A gap later in the
                     // numbering ends the list.
                     if (v == "")
                     {
-                        if (num != 1)
+                        if (index != 1)
                         {
                             break;
                         }
@@ -541,7 +538,7 @@ namespace Zallevia.CPX.IniParser
                     string channelText = v.Substring(1, v.IndexOf("\",") - 1);
                     v = v.Substring(channelText.Length + 3);
                     text.Add("gb", channelText.Trim());
-                    v = s.ReadKey("Channels(" + num + ")", "de", true);
+                    v = s.ReadKey("Channels(" + index + ")", "de", true);
                     if (v == "")
                         v = gbLine;
                     channelText = v.Substring(1, v.IndexOf("\",") - 1);
@@ -550,38 +547,38 @@ namespace Zallevia.CPX.IniParser
                     string[] array = v.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
                     module.Channels.Add(new CPXIniModuleChannel(text, Convert.ToInt32(array[0].Trim()), Convert.ToInt32(array[1].Trim()), Convert.ToInt32(array[2].Trim()), Convert.ToInt32(array[3].Trim())));
-                    num++;
+                    index++;
                 }
 
                 module.AdditionalChannelInfo = new List<CPXIniModuleChannelAddress>();
                 // Additional channel info is read in two runs, from Channel(0) upward and from
                 // Channel(128) upward. Each run stops at its first missing index, so numbers after
                 // a gap are never read.
-                num = 0;
+                index = 0;
 
                 while (true)
                 {
-                    value = s.ReadKey("Channel(" + num + ")", null, true);
+                    value = s.ReadKey("Channel(" + index + ")", null, true);
 
                     if (value == "")
                     {
                         break;
                     }
 
-                    module.AdditionalChannelInfo.Add(new CPXIniModuleChannelAddress(num, Convert.ToInt32(value.Trim())));
-                    num++;
+                    module.AdditionalChannelInfo.Add(new CPXIniModuleChannelAddress(index, Convert.ToInt32(value.Trim())));
+                    index++;
                 }
 
-                for (num = 128; ; num++)
+                for (index = 128; ; index++)
                 {
-                    value = s.ReadKey("Channel(" + num + ")", null, true);
+                    value = s.ReadKey("Channel(" + index + ")", null, true);
 
                     if (value == "")
                     {
                         break;
                     }
 
-                    module.AdditionalChannelInfo.Add(new CPXIniModuleChannelAddress(num, Convert.ToInt32(value.Trim())));
+                    module.AdditionalChannelInfo.Add(new CPXIniModuleChannelAddress(index, Convert.ToInt32(value.Trim())));
                 }
 
                 value = s.ReadKey("ParamBytes", null, true);
@@ -607,13 +604,13 @@ namespace Zallevia.CPX.IniParser
                 }
 
                 module.ParamAddresses = new List<CPXIniParamAddress>();
-                num = 1;
+                index = 1;
 
                 while (true)
                 {
                     try
                     {
-                        value = s.ReadKey("Param(" + num + ")", null, true);
+                        value = s.ReadKey("Param(" + index + ")", null, true);
                         if (value == "")
                         {
                             break;
@@ -626,19 +623,19 @@ namespace Zallevia.CPX.IniParser
                     }
                     catch
                     {
-                        throw new Exception("Malformed entry 'Param(" + num + ")' in section '" + s.Name + "'.");
+                        throw new Exception("Malformed entry 'Param(" + index + ")' in section '" + s.Name + "'.");
                     }
 
-                    num++;
+                    index++;
                 }
 
                 module.ReadOnlyParamAddresses = new List<CPXIniParamAddress>();
-                num = 1;
+                index = 1;
                 while (true)
                 {
                     try
                     {
-                        value = s.ReadKey("ReadOnly(" + num + ")", null, true);
+                        value = s.ReadKey("ReadOnly(" + index + ")", null, true);
 
                         if (value == "")
                         {
@@ -650,20 +647,20 @@ namespace Zallevia.CPX.IniParser
                     }
                     catch
                     {
-                        throw new Exception("Malformed entry 'ReadOnly(" + num + ")' in section '" + s.Name + "'.");
+                        throw new Exception("Malformed entry 'ReadOnly(" + index + ")' in section '" + s.Name + "'.");
                     }
 
-                    num++;
+                    index++;
                 }
 
                 module.SysParamAddresses = new List<CPXIniParamAddress>();
-                num = 1;
+                index = 1;
 
                 while (true)
                 {
                     try
                     {
-                        value = s.ReadKey("SysParam(" + num + ")", null, true);
+                        value = s.ReadKey("SysParam(" + index + ")", null, true);
                         if (value == "")
                         {
                             break;
@@ -674,10 +671,10 @@ namespace Zallevia.CPX.IniParser
                     }
                     catch
                     {
-                        throw new Exception("Malformed entry 'SysParam(" + num + ")' in section '" + s.Name + "'.");
+                        throw new Exception("Malformed entry 'SysParam(" + index + ")' in section '" + s.Name + "'.");
                     }
 
-                    num++;
+                    index++;
                 }
 
                 list.Add(module);
@@ -746,13 +743,13 @@ namespace Zallevia.CPX.IniParser
                 string[] array = line.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                 module.Channel = new CPXIniModuleChannel(channelName, Convert.ToInt32(array[0].Trim()), Convert.ToInt32(array[1].Trim()), Convert.ToInt32(array[2].Trim()), Convert.ToInt32(array[3].Trim()));
                 module.ParamAddresses = new List<CPXIniParamAddress>();
-                int num = 1;
+                int index = 1;
 
                 while (true)
                 {
                     try
                     {
-                        string entry = s.ReadKey("Param(" + num + ")", null, true);
+                        string entry = s.ReadKey("Param(" + index + ")", null, true);
                         if (entry == "")
                         {
                             break;
@@ -763,10 +760,10 @@ namespace Zallevia.CPX.IniParser
                     }
                     catch
                     {
-                        throw new Exception("Malformed entry 'Param(" + num + ")' in section '" + s.Name + "'.");
+                        throw new Exception("Malformed entry 'Param(" + index + ")' in section '" + s.Name + "'.");
                     }
 
-                    num++;
+                    index++;
                 }
 
                 list.Add(module);
@@ -776,12 +773,12 @@ namespace Zallevia.CPX.IniParser
 
         private List<CPXIniParameter> GetParameters(CPXIniParameterGroup group)
         {
-            IEnumerable<CPXIniParser.IniSection> enumerable;
-            string str;
+            IEnumerable<CPXIniParser.IniSection> sections;
+            string sectionPrefix;
             switch (group)
             {
                 case CPXIniParameterGroup.Param:
-                    enumerable = iniFile.Sections.FindAll(delegate(CPXIniParser.IniSection s)
+                    sections = iniFile.Sections.FindAll(delegate(CPXIniParser.IniSection s)
                     {
                         // Sections for the ParamS, ParamT and ParamC groups also start with
                         // "param", so they are excluded from the plain group.
@@ -789,39 +786,39 @@ namespace Zallevia.CPX.IniParser
                         else if (s.Name.StartsWith("param")) return true;
                         else return false;
                     });
-                    str = "param";
+                    sectionPrefix = "param";
                     break;
                 case CPXIniParameterGroup.ParamS:
-                    enumerable = iniFile.Sections.FindAll(s => s.Name.StartsWith("params"));
-                    str = "params";
+                    sections = iniFile.Sections.FindAll(s => s.Name.StartsWith("params"));
+                    sectionPrefix = "params";
                     break;
                 case CPXIniParameterGroup.ParamT:
-                    enumerable = iniFile.Sections.FindAll(s => s.Name.StartsWith("paramt"));
-                    str = "paramt";
+                    sections = iniFile.Sections.FindAll(s => s.Name.StartsWith("paramt"));
+                    sectionPrefix = "paramt";
                     break;
                 case CPXIniParameterGroup.ParamC:
-                    enumerable = iniFile.Sections.FindAll(s => s.Name.StartsWith("paramc"));
-                    str = "paramc";
+                    sections = iniFile.Sections.FindAll(s => s.Name.StartsWith("paramc"));
+                    sectionPrefix = "paramc";
                     break;
                 default:
-                    enumerable = iniFile.Sections.FindAll(delegate(CPXIniParser.IniSection s)
+                    sections = iniFile.Sections.FindAll(delegate(CPXIniParser.IniSection s)
                     {
                         if (s.Name.StartsWith("params") | s.Name.StartsWith("paramt") | s.Name.StartsWith("paramc")) return false;
                         else if (s.Name.StartsWith("param")) return true;
                         else return false;
                     });
-                    str = "param";
+                    sectionPrefix = "param";
                     break;
             }
             List<CPXIniParameter> list = new List<CPXIniParameter>();
-            foreach (CPXIniParser.IniSection s in enumerable)
+            foreach (CPXIniParser.IniSection s in sections)
             {
                 CPXIniParameter item = new CPXIniParameter();
                 item.Text = new CPXIniText();
 
                 try
                 {
-                    item.Id = Convert.ToInt32(s.Name.Substring(str.Length));
+                    item.Id = Convert.ToInt32(s.Name.Substring(sectionPrefix.Length));
                 }
                 catch
                 {
@@ -836,13 +833,13 @@ namespace Zallevia.CPX.IniParser
                 // Format is required for every parameter.
                 item.Format = (CPXIniParamFormat)Convert.ToInt32(s.ReadKey("Format", null, false));
                 item.SubParameterAddresses = new List<CPXIniParamAddress>();
-                int num = 1;
+                int index = 1;
 
                 while (true)
                 {
                     try
                     {
-                        string text = s.ReadKey("Param(" + num + ")", null, true);
+                        string text = s.ReadKey("Param(" + index + ")", null, true);
 
                         if (text == "")
                         {
@@ -854,10 +851,10 @@ namespace Zallevia.CPX.IniParser
                     }
                     catch
                     {
-                        throw new Exception("Malformed entry 'Param(" + num + ")' in section '" + s.Name + "'.");
+                        throw new Exception("Malformed entry 'Param(" + index + ")' in section '" + s.Name + "'.");
                     }
 
-                    num++;
+                    index++;
                 }
 
                 try
@@ -915,9 +912,9 @@ namespace Zallevia.CPX.IniParser
                         // The form is "unitId, a, b, c, d". Reading Units here parses all unit
                         // sections on first use. An unknown unit id gives an address with a null
                         // unit rather than an error.
-                        string[] temps = text.Split(',');
+                        string[] unitFields = text.Split(',');
                         if (text != "")
-                            item.UnitAddress = new CPXIniUnitAddress(Units.Find(u => u.Id == Convert.ToInt32(temps[0])), Convert.ToInt32(temps[1]), Convert.ToInt32(temps[2]), Convert.ToInt32(temps[3]), Convert.ToInt32(temps[4]));
+                            item.UnitAddress = new CPXIniUnitAddress(Units.Find(u => u.Id == Convert.ToInt32(unitFields[0])), Convert.ToInt32(unitFields[1]), Convert.ToInt32(unitFields[2]), Convert.ToInt32(unitFields[3]), Convert.ToInt32(unitFields[4]));
                     }
                 }
                 catch
@@ -942,7 +939,7 @@ namespace Zallevia.CPX.IniParser
 
             foreach (CPXIniParser.IniSection s in iniFile.Sections.FindAll(section => section.Name.StartsWith("prmtext")))
             {
-                int num = 0;
+                int missingInRow = 0;
                 CPXIniParamText paramText = new CPXIniParamText();
 
                 try
@@ -961,15 +958,15 @@ namespace Zallevia.CPX.IniParser
                 // sixth one in a row ends the scan. With Text(0) to Text(3) and Text(9) present, 4
                 // to 8 are five gaps and 9 is still found. If Text(10) were the next one present
                 // instead, the scan would stop at 9.
-                for (uint num2 = 0; ; num2 += 1)
+                for (uint textIndex = 0; ; textIndex += 1)
                 {
                     // Presence is decided by the first language ("de"). ReadKey also falls back to
                     // the plain "text(n)" key.
-                    string text = s.ReadKey("Text(" + num2 + ")", languages[0], true);
+                    string text = s.ReadKey("Text(" + textIndex + ")", languages[0], true);
 
                     if (text == "")
                     {
-                        if (num++ < 5)
+                        if (missingInRow++ < 5)
                         {
                             continue;
                         }
@@ -977,20 +974,20 @@ namespace Zallevia.CPX.IniParser
                         break;
                     }
 
-                    textIndices.Add(num2);
-                    num = 0;
+                    textIndices.Add(textIndex);
+                    missingInRow = 0;
                 }
 
                 paramText.Items = new List<CPXIniParamTextEntry>();
-                foreach (uint num2 in textIndices)
+                foreach (uint textIndex in textIndices)
                 {
                     CPXIniText iniText = new CPXIniText();
                     foreach (string v in languages)
                     {
-                        iniText.Add(v, s.ReadKey("Text(" + num2 + ")", v, false).Trim(new char[] { '"' }));
+                        iniText.Add(v, s.ReadKey("Text(" + textIndex + ")", v, false).Trim(new char[] { '"' }));
                     }
 
-                    paramText.Items.Add(new CPXIniParamTextEntry(num2, iniText));
+                    paramText.Items.Add(new CPXIniParamTextEntry(textIndex, iniText));
                 }
 
                 list.Add(paramText);
@@ -1029,7 +1026,7 @@ namespace Zallevia.CPX.IniParser
 
         private List<CPXIniChannel> GetChannels()
         {
-            string str;
+            string value;
             List<CPXIniChannel> list = new List<CPXIniChannel>();
             foreach (CPXIniParser.IniSection s in iniFile.Sections.FindAll(section => section.Name.StartsWith("channel")))
             {
@@ -1046,25 +1043,25 @@ namespace Zallevia.CPX.IniParser
 
                 CPXIniChannel channel = new CPXIniChannel(id);
 
-                str = s.ReadKey("Unit", null, true);
-                string[] tempArray = str.Split(',');
-                if (str != "")
-                    channel.UnitAddress = new CPXIniUnitAddress(Units.Find(u => u.Id == Convert.ToInt32(tempArray[0])), Convert.ToInt32(tempArray[1]), Convert.ToInt32(tempArray[2]), Convert.ToInt32(tempArray[3]), Convert.ToInt32(tempArray[4]));
+                value = s.ReadKey("Unit", null, true);
+                string[] unitFields = value.Split(',');
+                if (value != "")
+                    channel.UnitAddress = new CPXIniUnitAddress(Units.Find(u => u.Id == Convert.ToInt32(unitFields[0])), Convert.ToInt32(unitFields[1]), Convert.ToInt32(unitFields[2]), Convert.ToInt32(unitFields[3]), Convert.ToInt32(unitFields[4]));
 
                 // A channel gets texts only when a gb or plain Text exists. Each language must
                 // then resolve.
-                str = s.ReadKey("Text", "gb", true);
-                if (str != "")
+                value = s.ReadKey("Text", "gb", true);
+                if (value != "")
                 {
                     CPXIniText txt = new CPXIniText();
                     foreach (String v in languages)
                         txt.Add(v, s.ReadKey("Text", v, false).Trim().Trim("\"".ToCharArray()));
                     channel.SetText(txt);
                 }
-                str = s.ReadKey("Format", null, true);
-                if (str != "")
+                value = s.ReadKey("Format", null, true);
+                if (value != "")
                 {
-                    channel.Format = (CPXIniParamFormat)System.Int32.Parse(str);
+                    channel.Format = (CPXIniParamFormat)System.Int32.Parse(value);
                     // HasFormat tells an explicit format 0 apart from a missing one.
                     channel.HasFormat = true;
                 }
@@ -1076,13 +1073,13 @@ namespace Zallevia.CPX.IniParser
         private List<CPXIniUnit> GetUnits()
         {
             string line;
-            int num;
+            int unitId;
             List<CPXIniUnit> list = new List<CPXIniUnit>();
             foreach (CPXIniParser.IniSection s in iniFile.Sections.FindAll(section => section.Name.StartsWith("unit")))
             {
                 try
                 {
-                    num = Convert.ToInt32(s.Name.Substring("Unit".Length));
+                    unitId = Convert.ToInt32(s.Name.Substring("Unit".Length));
                 }
                 catch
                 {
@@ -1103,12 +1100,12 @@ namespace Zallevia.CPX.IniParser
                     }
 
                     string[] array = line.Split(',');
-                    unitInfos.Add(new CPXIniUnitInfo(num, Convert.ToInt32(array[0]), Convert.ToInt32(array[1]), Convert.ToInt32(array[2]), array[3].Trim().Trim("\"".ToCharArray())));
+                    unitInfos.Add(new CPXIniUnitInfo(unitId, Convert.ToInt32(array[0]), Convert.ToInt32(array[1]), Convert.ToInt32(array[2]), array[3].Trim().Trim("\"".ToCharArray())));
 
                     i++;
                 }
 
-                list.Add(new CPXIniUnit(num, unitInfos));
+                list.Add(new CPXIniUnit(unitId, unitInfos));
             }
             return list;
         }
